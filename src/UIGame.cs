@@ -1,0 +1,8 @@
+using UnityEngine;
+using TMPro;
+
+public class UIGame : MonoBehaviour
+{
+	public GameObject UITutorial;
+	public TextMeshProUGUI shotsText;
+}

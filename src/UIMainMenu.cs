@@ -1,0 +1,8 @@
+using UnityEngine;
+using TMPro;
+
+public class UIMainMenu : MonoBehaviour
+{
+	public TextMeshProUGUI outfitsText;
+	public TextMeshProUGUI editorText;
+}
