@@ -94,9 +94,10 @@ namespace UnityEngine
 			Propagate(go, !wasActive);
 		}
 
-		static void Propagate(GameObject go, bool on)
+		/// <summary>Sends the messages of an activation change to the object and its children it reaches.</summary>
+		static void Propagate(GameObject go, bool on, bool root = true)
 		{
-			if (on ? !go.activeInHierarchy : !go.activeSelfFlag) return;
+			if (on ? !go.activeInHierarchy : !root && !go.activeSelfFlag) return;
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
 			{
 				if (on && go.activeInHierarchy) Wake(mb);
@@ -106,7 +107,7 @@ namespace UnityEngine
 					if (mb.awoken && mb.enabled) Send(mb, "OnDisable");
 				}
 			}
-			foreach (Transform child in go.transform.children.ToList()) Propagate(child.gameObject, on);
+			foreach (Transform child in go.transform.children.ToList()) Propagate(child.gameObject, on, false);
 		}
 
 		internal static void Destroy(Object o)
