@@ -90,6 +90,7 @@ public static class Commands
 	static string Call(string spec, string[] args)
 	{
 		int dot = spec.LastIndexOf('.');
+		if (dot < 0) throw new ArgumentException("call takes Type.Method");
 		object target = Target(spec.Substring(0, dot), out Type type);
 		string name = spec.Substring(dot + 1);
 		MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
