@@ -62,6 +62,27 @@ public class CourseTests : SceneTest
 	}
 
 	[Fact]
+	public void ACourseAwaitingVotesIsPlayedRatedAndEarnsAGem()
+	{
+		Write("server/test/55.txt", "name=Test Hill\ncode=\nmode=Default\npar=3\ntime=9\nStart Obstacle 0 0 0 0 0 0\nTile01 Track 0 0 1 0 0 0\n");
+		Run("call GameUI.ChangeState Map", "wait 0.5");
+		Assert.True(Screen<UIMap>().rateCourseButton.activeSelf);
+		Run("call UIMap.RateCourseButton", "wait 0.5");
+		Assert.True(TrackManager.Instance.goodBadTrack);
+		Finish(2, 5f);
+		Assert.Equal("2/3", gameOver.strokesText.text);
+		Assert.False(gameOver.infoHolder.activeSelf);
+		Run("call UIGameOver.MapButton", "call UIGameOver.Rate -2", "wait 2");
+		Assert.Equal("2", gameOver.downvotesText.text);
+		Assert.Equal("0 2", File.ReadAllText(Path.Combine(save, "server", "votes", "55.txt")));
+		Assert.Equal(gameState.Map, GameState.currentGameState);
+		Assert.Equal(1, GameState.gemsCount);
+		Assert.False(Screen<UIMap>().rateCourseButton.activeSelf);
+		Restart();
+		Assert.Contains(55, TrackManager.Instance.testedLevelIds);
+	}
+
+	[Fact]
 	public void EndOfHoleButtonsAndFailureMessages()
 	{
 		PlayCourse(0);

@@ -18,6 +18,7 @@ public abstract class SceneTest : IDisposable
 
 	protected SceneTest()
 	{
+		AudioOutput.Played.Clear();
 		state = Scene.Load(save);
 	}
 
