@@ -30,7 +30,6 @@ namespace UnityEngine
 			Errors.Clear();
 			frameCount = 0;
 			Time.Reset();
-			Input.EndFrame();
 			Input.SetMouse("up", 0, 0);
 			Input.EndFrame();
 			Screen.SetResolution(1080, 1920, true);
