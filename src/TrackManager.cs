@@ -280,19 +280,27 @@ public class TrackManager : MonoBehaviour
 	{
 		int up, down;
 		Server.GetVotes(_levelId, out up, out down);
-		_upText.text = up.ToString();
-		_downText.text = down.ToString();
-		_upImage.fillAmount = up + down > 0 ? (float)up / (up + down) : 0f;
-		if (_show)
-		{
-			_ratingObj.SetActive(true);
-		}
+		ShowVotes(up, down, _upText, _downText, _upImage, _ratingObj, _show);
 	}
 
 	public void GetCurrentLevelRating(int _levelId, int _trackId, levelType _type, TextMeshProUGUI _upText, TextMeshProUGUI _downText, UnityEngine.UI.Image _upImage, GameObject _ratingObj, bool _show = false)
 	{
 		Server.GetVotes(_levelId, out currentUpvotes, out currentDownvotes);
-		GetLevelRating(_levelId, _trackId, _type, _upText, _downText, _upImage, _ratingObj, _show);
+		ShowVotes(currentUpvotes, currentDownvotes, _upText, _downText, _upImage, _ratingObj, _show);
+	}
+
+	/// <summary>
+	/// The votes into the texts and the bar's fill, up / (up + down); show = show the rating.
+	/// </summary>
+	void ShowVotes(int _up, int _down, TextMeshProUGUI _upText, TextMeshProUGUI _downText, UnityEngine.UI.Image _upImage, GameObject _ratingObj, bool _show)
+	{
+		_upText.text = _up.ToString();
+		_downText.text = _down.ToString();
+		_upImage.fillAmount = _up + _down > 0 ? (float)_up / (_up + _down) : 0f;
+		if (_show)
+		{
+			_ratingObj.SetActive(true);
+		}
 	}
 
 	public void UploadLevelRating(int _id, int _value)
