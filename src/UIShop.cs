@@ -1,3 +1,8 @@
 public class UIShop : UIPopup
 {
+	public new void Show()
+	{
+		GameState.Instance.ChangeGameState(gameState.Shop);
+		base.Show();
+	}
 }

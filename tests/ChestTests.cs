@@ -53,6 +53,8 @@ public class ChestTests : SceneTest
 		Run("call UIChestInfo.OpenNowButton");
 		Assert.True(ui.UIShop.activeSelf);
 		Assert.Equal(gems, GameState.gemsCount);
+		Run("call GameUI.ChangeState Map");
+		Assert.False(ui.UIShop.activeSelf);
 
 		GameState.gemsCount = 24;
 		Run("call UIChestInfo.OpenNowButton", "wait 0.5");

@@ -32,9 +32,9 @@ public class StartTests : SceneTest
 		Assert.Equal(gameState.MainMenu, GameState.currentGameState);
 		Assert.True(ui.UIMainMenu.activeSelf && ui.UIInfo.activeSelf);
 
-		string path = "Settings:MainMenu ChangePlayerName:MainMenu Costumes:Costumes MainMenu:MainMenu Game:Game MainMenu:MainMenu "
-			+ "EditorMenu:EditorMenu MainMenu:MainMenu Map:Map Shop:Map ChangePlayerName:Map Settings:Map Costumes:Costumes Shop:Costumes "
-			+ "Map:Map OpenChest:OpenChest Map:Map Tournament:Tournament Map:Map Tournament:Tournament OpenChest:OpenChest Tournament:Tournament "
+		string path = "Settings:Settings MainMenu:MainMenu ChangePlayerName:MainMenu Costumes:Costumes MainMenu:MainMenu Game:Game MainMenu:MainMenu "
+			+ "EditorMenu:EditorMenu MainMenu:MainMenu Map:Map Shop:Shop Map:Map ChangePlayerName:Map Settings:Settings Map:Map "
+			+ "Costumes:Costumes Shop:Shop Costumes:Costumes Map:Map OpenChest:OpenChest Map:Map Tournament:Tournament Map:Map Tournament:Tournament OpenChest:OpenChest Tournament:Tournament "
 			+ "Game:Game Paused:Paused Tournament:Tournament Map:Map EditorMenu:EditorMenu Map:Map PreGame:PreGame Game:Game Paused:Paused "
 			+ "Game:Game Paused:Paused Map:Map Game:Game Paused:Paused Editor:Editor EditorPause:EditorPause Editor:Editor EditorPause:EditorPause "
 			+ "EditorMenu:EditorMenu Editor:Editor Game:Game Paused:Paused EditorMenu:EditorMenu Game:Game Paused:Paused GameOver:GameOver "
@@ -47,6 +47,11 @@ public class StartTests : SceneTest
 			Run("call GameUI.ChangeState " + p[0], "wait 0.5");
 			Assert.True(p[1] == GameState.currentGameState.ToString(), step + " gave " + GameState.currentGameState);
 			Assert.False(ui.UIFadePanel.activeSelf, step);
+			Assert.True(ui.UISettings.activeSelf == (p[1] == "Settings") && ui.UIShop.activeSelf == (p[1] == "Shop"), step);
+			if (p[1] == "Shop")
+				GameState.commonTokenCount++;
+			if (p[1] == "Costumes")
+				Assert.Equal(GameState.commonTokenCount + "/10", Screen<UICostumes>().commonCountText.text);
 		}
 		Assert.Equal(1f, Time.timeScale);
 	}
