@@ -43,6 +43,12 @@ public class UIEditor : MonoBehaviour
 		GameState.buildingPieces.RefreshCurrentCounts();
 	}
 
+	public void TestTrack()
+	{
+		GameState.Instance.editorTesting = true;
+		GameState.Instance.gameUI.ChangeState(gameState.Game);
+	}
+
 	/// <summary>
 	/// Saving writes the course and its thumbnail beside it. The thumbnail is blank: there is no
 	/// renderer. It is stored as PNG data, which Texture2D.LoadImage reads whatever the file's

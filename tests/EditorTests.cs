@@ -108,4 +108,20 @@ public class EditorTests : SceneTest
 		slot.RefreshScreenshot();
 		Assert.Equal("level-thumb-empty", slot.image.texture.name);
 	}
+
+	[Fact]
+	public void TestingACourseFromTheEditorPlaysItAndReturnsToItUnchanged()
+	{
+		string course = File.ReadAllText(Path.Combine(save, "editor_track_000001.txt"));
+		Run("call TrackSlotScript[0].Edit", "wait 0.5", "call UIEditor.TestTrack", "wait 0.5");
+		Assert.Equal(gameState.Game, GameState.currentGameState);
+		Assert.Equal(new[] { "Start", "Coin" }, TrackManager.Instance.trackObjects.Select(o => o.name));
+		Assert.Equal(new Vector3(0, 0.5f, 0), GameState.Instance.ball.transform.position);
+
+		Run("call GameUI.ChangeState Paused", "call GameUI.ChangeState Editor", "wait 0.5");
+		Assert.Equal(gameState.Editor, GameState.currentGameState);
+		Assert.Equal(2, TrackManager.Instance.trackObjects.Count);
+		Run("call GameUI.ChangeState EditorPause", "call GameUI.ChangeState EditorMenu");
+		Assert.Equal(course, File.ReadAllText(Path.Combine(save, "editor_track_000001.txt")));
+	}
 }
