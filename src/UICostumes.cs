@@ -279,10 +279,9 @@ public class UICostumes : MonoBehaviour
 			foreach(Transform _t in _transforms)
 			{
 				_t.gameObject.layer = LayerMask.NameToLayer("UI");
-				if(!_costume.unlocked)
+				// Parts of a locked costume that have no MeshRenderer are left as they are.
+				if(!_costume.unlocked && _t.gameObject.GetComponent<MeshRenderer>() != null)
 				{
-					// Assumes every child of a locked costume has a MeshRenderer; a child without
-					// one throws here.
 					_t.gameObject.GetComponent<MeshRenderer>().material = lockedCostumeMaterial;
 				}
 			}
@@ -337,11 +336,11 @@ public class UICostumes : MonoBehaviour
 			if(Mathf.Abs(_index*buttonSize.x + offsetX) < buttonSize.x/2)
 			{
 				selectedItemIndex = _index;
+				_currentScale = Mathf.Lerp(shopItems[_index].GetComponent<RectTransform>().localScale.x, selectedScale, Time.unscaledDeltaTime*10);
 				// Side effects (text, sound, equip, buttons, price) run only when the centred item
 				// changes, not every frame.
 				if(previousItemIndex != selectedItemIndex)
 				{
-					_currentScale = Mathf.Lerp(shopItems[_index].GetComponent<RectTransform>().localScale.x, selectedScale, Time.unscaledDeltaTime*10);
 					CostumeButton _costumeButton = shopItems[_index].GetComponent<CostumeButton>();
 
 					itemNameText.text = _costumeButton.costumeDescription;

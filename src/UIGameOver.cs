@@ -455,6 +455,7 @@ public class UIGameOver : MonoBehaviour {
 
         SoundManager.Instance.PlayClipAtPoint(SoundManager.Instance.uiWinShotsIn, GameState.Instance.ball.transform.position, sfxCategory.Obs, sfxPriority.High);
 
+        startTime = Time.unscaledTime;
         while(Time.unscaledTime - startTime <= 0.2f){
             yield return null;
         }

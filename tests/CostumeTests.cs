@@ -55,6 +55,21 @@ public class CostumeTests : SceneTest
 	}
 
 	[Fact]
+	public void ALockedCostumeWhosePartsAreNotAllMeshesIsShownGreyed()
+	{
+		var model = new GameObject("Eye-Star");
+		var mesh = new GameObject("Mesh");
+		mesh.AddComponent<MeshRenderer>();
+		mesh.transform.SetParent(model.transform, false);
+		Resources.Add(GameState.charactersPath + "Eye-Star", model);
+		Run("call GameUI.ChangeState Costumes", "frames 1");
+		Assert.Equal(5, costumes.costumeSlotsHolder.childCount);
+		Assert.Same(costumes.lockedCostumeMaterial, costumes.costumeSlotsHolder.GetChild(3).GetComponentsInChildren<MeshRenderer>(true).Single(r => r.gameObject.name == "Mesh").material);
+		DragItems(3);
+		Assert.Equal("Star Eyes", costumes.itemNameText.text);
+	}
+
+	[Fact]
 	public void GiftBoxSpendsTokensOnTheThirdPunchAndGivesACostume()
 	{
 		GameState.commonTokenCount = 10;
