@@ -230,7 +230,6 @@ public class UICostumes : MonoBehaviour
 	/// </summary>
 	public void Init()
 	{
-		int i = 0;
 		int costumesCount = GameState.Instance.costumes.GetCostumesCount(activeCostumeTab);
 		selectedItemIndex = 0;
 		selectedPosX = 0f;
@@ -285,11 +284,10 @@ public class UICostumes : MonoBehaviour
 					_t.gameObject.GetComponent<MeshRenderer>().material = lockedCostumeMaterial;
 				}
 			}
-			float scale = 1f;
 
 			Quaternion previousRotation = _costumePiece.transform.rotation;
 			// Bounds are measured unrotated so the size is taken along the model's own axes.
-			_costumePiece.transform.rotation = Quaternion.Euler(0, 0, 0);
+			_costumePiece.transform.rotation = Quaternion.identity;
 			Bounds myBounds = new Bounds(_costumePiece.transform.position, Vector3.zero);
 
 			// Go through all renderers and encapsulate the relevant ones
@@ -310,14 +308,11 @@ public class UICostumes : MonoBehaviour
 			// Scales the largest dimension to 150 units in portrait or 100 in landscape, e.g. a
 			// model 0.5 deep and 0.3 wide gets a factor of 300.
 			float maxValue = (GameState.landscape ? 100 : 150) * (1/(Mathf.Max(new float[]{costumeSize.x, costumeSize.y, costumeSize.z})));
-			maxValue *= scale;
 			// Offsets by the scaled bounds centre so the visual centre, not the pivot, lands on
 			// the holder.
 			_costumePiece.transform.localPosition -= costumeCenter * maxValue;
 			_costumePiece.transform.localScale = new Vector3(_costumePiece.transform.localScale.x * maxValue, _costumePiece.transform.localScale.y * maxValue, _costumePiece.transform.localScale.z * maxValue);
 			_costumePiece.transform.SetParent(_costumeHolder.transform, false);
-
-			i++;
 		}
 		UpdateItems(true);
 	}
@@ -569,12 +564,12 @@ public class UICostumes : MonoBehaviour
 				while(_newCostumeIAP.Equals(string.Empty))
 				{
 					_newCostumeType = Random.Range(0, 3);
-					int _oldCostumeId = GameState.Instance.costumes.GetCostumesCount((costumeType)_newCostumeType, (tokenCategory)currentNewCostume);
+					int _costumesCount = GameState.Instance.costumes.GetCostumesCount((costumeType)_newCostumeType, (tokenCategory)currentNewCostume);
 					// Random.Range with ints excludes the upper bound, so every costume in the
 					// category can be drawn.
-					int _newCostumeId = Random.Range(0, _oldCostumeId);
+					int _newCostumeId = Random.Range(0, _costumesCount);
 
-					Debug.Log("newCostumeType:"+_newCostumeType+" newCostumeId:"+_newCostumeId+"/"+_oldCostumeId+" currentNewCostume:"+currentNewCostume);
+					Debug.Log("newCostumeType:"+_newCostumeType+" newCostumeId:"+_newCostumeId+"/"+_costumesCount+" currentNewCostume:"+currentNewCostume);
 
 					_newCostume = GameState.Instance.costumes.GetCostumeById((costumeType)_newCostumeType, _newCostumeId, (tokenCategory)currentNewCostume);
 					_newCostumeIAP = _newCostume.iap_id;
@@ -638,7 +633,7 @@ public class UICostumes : MonoBehaviour
 
 				punchScale = 2f;
 				Quaternion _previousRotation = newCostumeModel.transform.rotation;
-				newCostumeModel.transform.rotation = Quaternion.Euler(0, 0, 0);
+				newCostumeModel.transform.rotation = Quaternion.identity;
 				Bounds _bounds = new Bounds(newCostumeModel.transform.position, Vector3.zero);
 
 				// Go through all renderers and encapsulate the relevant ones
@@ -673,11 +668,11 @@ public class UICostumes : MonoBehaviour
 			else
 			{
 				// Punches before the third squash the box to 60% and spring it back to scale 800.
-				float currentZ = 800;
+				float restingScale = 800;
 
 				Sequence punch = DOTween.Sequence();
-				punch.Append(giftBox.transform.DOScale(currentZ*0.6f, 0.1f));
-				punch.Append(giftBox.transform.DOScale(currentZ, .4f).SetEase(Ease.OutElastic, 1f, 0f));
+				punch.Append(giftBox.transform.DOScale(restingScale*0.6f, 0.1f));
+				punch.Append(giftBox.transform.DOScale(restingScale, .4f).SetEase(Ease.OutElastic, 1f, 0f));
 			}
 		}
 	}
