@@ -355,7 +355,7 @@ public class GameState : MonoBehaviour
 	/// </summary>
 	public void ShareImage(int _kind)
 	{
-		Texture source = _kind == 0 ? (Texture)inGamescreenshotRenderTexture : null;
+		Texture source = _kind == 0 ? inGamescreenshotRenderTexture : null;
 		Texture2D image = new Texture2D(source != null ? source.width : Screen.width, source != null ? source.height : Screen.height);
 		string path = Path.Combine(persistentDataPath, _kind == 0 ? "share_round.png" : "share_screen.png");
 		Directory.CreateDirectory(persistentDataPath);

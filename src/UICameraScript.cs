@@ -66,7 +66,7 @@ public class UICameraScript : MonoBehaviour
 
             // 0.5633803 is 640/1136. Wider screens match height and narrower ones match width, so
             // 1080x1920 (0.5625) matches width.
-            this.UICanvas.GetComponent<CanvasScaler>().matchWidthOrHeight = ((float) Screen.width / (float) Screen.height) > 0.5633803f ? 1 : 0;
+            this.UICanvas.GetComponent<CanvasScaler>().matchWidthOrHeight = ((float) Screen.width / Screen.height) > 0.5633803f ? 1 : 0;
         }
 
         //reset camera zoom for portrait vs landscape

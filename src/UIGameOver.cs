@@ -466,7 +466,7 @@ public class UIGameOver : MonoBehaviour {
         // Both last 0.5 s.
         Tween tween = strokesHolder.transform.DOScale(1f, 0.5f).SetEase(Ease.OutElastic, 1f, 0f);
 
-        if(TrackManager.Instance.currentTrackData.levelMode == 0){
+        if(TrackManager.Instance.currentTrackData.levelMode == LevelMode.Default){
             timeHolder.SetActive(true);
             carrotsHolder.SetActive(false);
 
@@ -679,7 +679,7 @@ public class UIGameOver : MonoBehaviour {
         }
 
         float originalFill = upvotesImage.fillAmount;
-        float targetFill = (float)TrackManager.Instance.currentUpvotes / ((float)(TrackManager.Instance.currentUpvotes + TrackManager.Instance.currentDownvotes));
+        float targetFill = (float)TrackManager.Instance.currentUpvotes / (TrackManager.Instance.currentUpvotes + TrackManager.Instance.currentDownvotes);
 
         float startTime = Time.unscaledTime;
         float duration = 0.5f;
@@ -690,7 +690,7 @@ public class UIGameOver : MonoBehaviour {
         }
 
         // Set exactly after the loop, because the last lerp step can stop short of t = 1.
-        upvotesImage.fillAmount = (float)TrackManager.Instance.currentUpvotes / ((float)(TrackManager.Instance.currentUpvotes + TrackManager.Instance.currentDownvotes));
+        upvotesImage.fillAmount = (float)TrackManager.Instance.currentUpvotes / (TrackManager.Instance.currentUpvotes + TrackManager.Instance.currentDownvotes);
         upvotesText.text = TrackManager.Instance.currentUpvotes.ToString();
         downvotesText.text = TrackManager.Instance.currentDownvotes.ToString();
         
