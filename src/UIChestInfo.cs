@@ -142,15 +142,15 @@ public class UIChestInfo : MonoBehaviour
 
 			if (coolDown.TotalSeconds > 0)
 			{
-				string format = string.Empty;
+				string timeLeft = string.Empty;
 				// Under an hour this shows minutes and seconds, as "4m 05s"; otherwise hours and
 				// minutes, as "2h 07m".
 				if (coolDown.Hours < 1)
-					format = string.Format("{0}m {1:D2}s", coolDown.Minutes, coolDown.Seconds);
+					timeLeft = string.Format("{0}m {1:D2}s", coolDown.Minutes, coolDown.Seconds);
 				else
-					format = string.Format("{0}h {1:D2}m", coolDown.Hours, coolDown.Minutes); 
+					timeLeft = string.Format("{0}h {1:D2}m", coolDown.Hours, coolDown.Minutes); 
 
-				chestTimerText.text = "Opens in " + format;
+				chestTimerText.text = "Opens in " + timeLeft;
 				// Gem price is the remaining minutes divided by ten, rounded up: 25 minutes costs
 				// 3 gems, 10 minutes costs 1, and 10.5 minutes costs 2. OpenNowButton uses the
 				// same formula.
