@@ -663,8 +663,8 @@ public class UIGameOver : MonoBehaviour {
     /// at least 1.
     /// </summary>
     IEnumerator ShowRatingCoroutine(int _value){
-        TrackManager.Instance.DownloadTestPack(null, delegate (bool errorCode) {
-            if(!errorCode && GameState.Instance.gameUI.UIMap.activeSelf){
+        TrackManager.Instance.DownloadTestPack(null, delegate (bool _none) {
+            if(!_none && GameState.Instance.gameUI.UIMap.activeSelf){
                 GameState.Instance.gameUI.UIMap.GetComponent<UIMap>().CheckGoodOrBadLevel();
             }
         });
