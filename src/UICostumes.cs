@@ -327,7 +327,6 @@ public class UICostumes : MonoBehaviour
 		float _currentScale = 0f;
 		for(int _index = 0; _index < shopItems.Length; _index++)
 		{
-			_currentScale = 1f;
 			if(Mathf.Abs(_index*buttonSize.x + offsetX) < buttonSize.x/2)
 			{
 				selectedItemIndex = _index;
